@@ -3,6 +3,7 @@ using MathMVP.Managers;
 using DoozyUI;
 using UnityEngine;
 using UnityEngine.UI;
+using UIManager = DoozyUI.UIManager;
 
 namespace MathMVP.UI
 {
