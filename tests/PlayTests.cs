@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MathMVP.Auxiliary;
+using MathMVP.Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -55,16 +56,13 @@ namespace MathMVP.Tests
             Assert.Equal(("2", "2"), (game.QuestionsRight, game.QuestionsWrong));
         }
 
-        [Fact]
-        public void ThreeUpHintsAWrongPickShowsTheCheckOnTheRightOneAndCountsOnlyTheFirstPick()
+        /// <summary>
+        /// A wrong pick hides its answer and says whether it is higher or lower than 2 (1+1); the
+        /// right one shows the check, then the next question, whose level counts only the first pick.
+        /// </summary>
+        private static void HintAWrongPickThenCheckTheRightOne(GameScene scene)
         {
-            var scene = TestScene.Start();
-            scene.Play("3up");
-            Assert.Equal("1+1", scene.Row(11).Split(' ')[1]);
             var shown = scene.Answers();
-            Assert.Equal(3, shown.Length);
-            Assert.Equal("", scene.Row(14));
-
             scene.Type(scene.WrongKey());
             var hint = scene.Row(5);
             TestScene.Run(.5f);
@@ -75,7 +73,19 @@ namespace MathMVP.Tests
             Assert.Equal("✓", scene.Row(7));
             TestScene.Run(.5f);
             Assert.Equal("Current Difficulty: 1", scene.Row(1));
+            Assert.Equal(shown.Length, scene.Answers().Length);
+        }
+
+        [Fact]
+        public void ThreeUpHintsAWrongPickShowsTheCheckOnTheRightOneAndCountsOnlyTheFirstPick()
+        {
+            var scene = TestScene.Start();
+            scene.Play("3up");
+            Assert.Equal("1+1", scene.Row(11).Split(' ')[1]);
             Assert.Equal(3, scene.Answers().Length);
+            Assert.Equal("", scene.Row(14));
+
+            HintAWrongPickThenCheckTheRightOne(scene);
             scene.Answer(1, right: true);
             Assert.Equal("Current Difficulty: 98", scene.Row(1));
             Assert.Contains("49+50", scene.Row(11));
@@ -90,20 +100,9 @@ namespace MathMVP.Tests
             Assert.Equal("1+1", scene.Row(11).Split(' ')[1]);
             Assert.Single(scene.Row(10).Split(' '));
             Assert.Single(scene.Row(14).Split(' '));
-            var shown = scene.Answers();
-            Assert.Equal(new[] { "0", "1", "2", "3" }, shown);
+            Assert.Equal(new[] { "0", "1", "2", "3" }, scene.Answers());
 
-            scene.Type(scene.WrongKey());
-            var hint = scene.Row(5);
-            TestScene.Run(.5f);
-            var picked = float.Parse(shown.Except(scene.Answers()).Single());
-            Assert.Equal(picked > 2 ? "Too High" : "Too Low", hint);
-
-            scene.Type(scene.RightKey());
-            Assert.Equal("✓", scene.Row(7));
-            TestScene.Run(.5f);
-            Assert.Equal("Current Difficulty: 1", scene.Row(1));
-            Assert.Equal(4, scene.Answers().Length);
+            HintAWrongPickThenCheckTheRightOne(scene);
         }
 
         [Fact]
