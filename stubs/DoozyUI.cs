@@ -13,7 +13,7 @@ namespace DoozyUI
     /// </summary>
     public class UIElement : MonoBehaviour
     {
-        public const float AnimationTime = .5f;
+        private const float AnimationTime = .5f;
 
         public string elementName;
         public string elementCategory;
