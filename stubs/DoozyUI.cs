@@ -9,7 +9,9 @@ namespace DoozyUI
 {
     /// <summary>
     /// A hidden element's GameObject is inactive (after its hide animation). Instant actions raise
-    /// no event; a new show or hide replaces one still running, whose end is then never raised.
+    /// no event. Showing an element that is shown and not hiding, or hiding one that is hidden,
+    /// does nothing; a show while a hide runs shows it again. A new show or hide replaces one
+    /// still running, whose end is then never raised.
     /// </summary>
     public class UIElement : MonoBehaviour
     {
@@ -27,6 +29,10 @@ namespace DoozyUI
 
         public void Show(bool instantAction = false)
         {
+            if (gameObject.activeSelf && running != HideFinished)
+            {
+                return;
+            }
             gameObject.SetActive(true);
             Animate(instantAction, ShowStarted, ShowFinished);
         }

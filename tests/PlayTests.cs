@@ -86,7 +86,10 @@ namespace MathMVP.Tests
             Assert.Equal("", scene.Row(14));
 
             HintAWrongPickThenCheckTheRightOne(scene);
-            scene.Answer(1, right: true);
+            // The right answer picked twice while the check shows moves the level once.
+            TestScene.Run(1);
+            scene.Type(scene.RightKey());
+            scene.Answer(0, right: true);
             Assert.Equal("Current Difficulty: 98", scene.Row(1));
             Assert.Contains("49+50", scene.Row(11));
         }
