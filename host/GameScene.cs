@@ -60,6 +60,7 @@ namespace MathMVP.Host
             ["w"] = KeyCode.W, ["a"] = KeyCode.A, ["s"] = KeyCode.S, ["d"] = KeyCode.D
         };
         private readonly Dictionary<string, Action<string>> commands;
+        private readonly GameObject mainMenu;
 
         public GameScene()
         {
@@ -92,7 +93,7 @@ namespace MathMVP.Host
             Menu.QuestionDatabase = Questions;
             Listen(managers, OnScoreChanged, Menu.OnScoreChanged);
 
-            var menu = Make("MainMenu-Panel", root, 0, 0, 1, 1);
+            var menu = mainMenu = Make("MainMenu-Panel", root, 0, 0, 1, 1);
             Element(menu, true);
             Label(menu, .3f, .85f, "Best player");
             Menu.HighScorePlayer = Label(menu, .6f, .85f, "");
@@ -203,8 +204,8 @@ namespace MathMVP.Host
         }
 
         /// <summary>
-        /// One typed command: a key is released in the next frame; the others act at once. An
-        /// exception from the game is logged, as the engine does.
+        /// One typed command: a key is released in the next frame; the others, the main menu's, act
+        /// at once while the menu is shown. An exception from the game is logged, as the engine does.
         /// </summary>
         public void Apply(string command)
         {
@@ -212,6 +213,11 @@ namespace MathMVP.Host
             if (!commands.TryGetValue(words[0], out var action))
             {
                 Debug.LogError("Unknown command: " + command);
+                return;
+            }
+            if (!keys.ContainsKey(words[0].ToLowerInvariant()) && !mainMenu.activeSelf)
+            {
+                Debug.LogError("The main menu is not shown: " + command);
                 return;
             }
             try

@@ -1,6 +1,6 @@
 // The game's start, playing the engine's part: builds the scene, then runs frames at about 30 a
 // second of real time, applies at most one typed command a frame and prints the picture whenever
-// it changes. The end of the input closes the game like `close`.
+// it changes. The end of the input quits the game, as Close does, even mid-game.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -29,7 +29,7 @@ namespace MathMVP.Host
                 {
                     typed.Enqueue(line);
                 }
-                typed.Enqueue("close");
+                typed.Enqueue(null);
             }) { IsBackground = true }.Start();
 
             bool quit = false;
@@ -44,7 +44,14 @@ namespace MathMVP.Host
                 {
                     if (typed.TryDequeue(out var command))
                     {
-                        scene.Apply(command);
+                        if (command == null)
+                        {
+                            Application.Quit();
+                        }
+                        else
+                        {
+                            scene.Apply(command);
+                        }
                     }
                     var now = clock.Elapsed;
                     EngineLoop.Frame((float)(now - lastFrame).TotalSeconds);

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using MathMVP.Host;
 using Xunit;
@@ -109,7 +111,17 @@ namespace MathMVP.Tests
             var scene = TestScene.Start();
             Assert.True(Task.Run(() => Program.Run(scene, new StringReader("name Bob\nclose\nname Cid\n"))).Wait(TimeSpan.FromSeconds(20)));
             Assert.Equal("Bob", scene.Menu.PlayerInputField.text);
-            Assert.True(Task.Run(() => Program.Run(scene, new StringReader(""))).Wait(TimeSpan.FromSeconds(20)));
+
+            // The input ends once the game has hidden the menu, whose Close then can't be used.
+            using var typing = new AnonymousPipeServerStream(PipeDirection.Out);
+            var input = new StreamReader(new AnonymousPipeClientStream(PipeDirection.In, typing.ClientSafePipeHandle));
+            var run = Task.Run(() => Program.Run(scene, input));
+            new StreamWriter(typing) { AutoFlush = true }.WriteLine("4up");
+            Assert.True(SpinWait.SpinUntil(() => scene.FourUp.isStarted, TimeSpan.FromSeconds(20)));
+            Thread.Sleep(TimeSpan.FromSeconds(1));
+            typing.Dispose();
+            Assert.True(run.Wait(TimeSpan.FromSeconds(20)));
+            Assert.True(scene.FourUp.isStarted);
         }
     }
 }

@@ -99,6 +99,8 @@ namespace MathMVP.Tests
         {
             var scene = TestScene.Start();
             scene.Play("4up");
+            // The menu's buttons are hidden while a game runs.
+            Assert.Contains("The main menu is not shown", TestScene.Output(() => scene.Play("original"), error: true));
             Assert.Equal(3, scene.Row(11).Split(' ').Length);
             Assert.Equal("1+1", scene.Row(11).Split(' ')[1]);
             Assert.Single(scene.Row(10).Split(' '));
