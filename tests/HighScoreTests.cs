@@ -17,14 +17,21 @@ namespace MathMVP.Tests
         }
 
         [Fact]
-        public void AMissingFileStartsAnEmptyOne()
+        public void AMissingFileStartsAnEmptyOneAndOneThatCantBeLoadedIsKept()
         {
-            var folder = Directory.CreateTempSubdirectory("mathmvp").FullName;
+            var folder = TestScene.Folder();
             var scores = Scores(folder);
 
             Assert.Equal(("Noname", 0), (scores.GetLeaderboardTopPlayerName(), scores.GetHighestScoreEver()));
             Assert.Empty(scores.database);
-            Assert.True(File.Exists(Path.Combine(folder, "highscore")));
+            var file = Path.Combine(folder, "highscore");
+            Assert.True(File.Exists(file));
+
+            File.WriteAllText(file, "{\"database\":[{\"Name\":\"Ann\",\"HighScore\":\"98\"}");
+            var cut = Scores(folder);
+            Assert.Equal(("Noname", 0), (cut.GetLeaderboardTopPlayerName(), cut.GetHighestScoreEver()));
+            cut.RegisterScore(5, "Bob", ScriptableObject.CreateInstance<AppSettings>(), 1, 0, "4 Up");
+            Assert.Equal("{\"database\":[{\"Name\":\"Ann\",\"HighScore\":\"98\"}", File.ReadAllText(file));
         }
 
         [Fact]

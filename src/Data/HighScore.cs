@@ -37,7 +37,8 @@ namespace MathMVP.Data
         public GameEvent OnScoreChanged;
 
         /// <summary>
-        /// Every game is appended to the database and saved, even when it is not a new best.
+        /// Every game is appended to the database and saved, even when it is not a new best, unless
+        /// the stored file could not be loaded.
         /// </summary>
         public void RegisterScore(int score, string name, AppSettings settings, int questionsRight,int questionsWrong,string gameType)
         {
@@ -92,6 +93,11 @@ namespace MathMVP.Data
         
         private void Save()
         {
+            // A file that is there but could not be loaded is kept rather than written over.
+            if (!Loaded && File.Exists(Application.streamingAssetsPath + "/highscore"))
+            {
+                return;
+            }
             string Json = JsonUtility.ToJson(this);
             File.WriteAllText(Application.streamingAssetsPath + "/highscore", Json);
         }
@@ -146,6 +152,8 @@ namespace MathMVP.Data
                 LastPlayerName = "Noname";
                 LastPlayerScore = 0;
                 database = new List<HighScoreEntry>();
+                // With no file there is nothing to load, and the empty database starts one.
+                Loaded = !File.Exists(Application.streamingAssetsPath + "/highscore");
                 Save();
             }
         }
