@@ -37,13 +37,14 @@ namespace MathMVP.Tests
             var folder = TestScene.Folder();
             var scene = TestScene.Start(folder);
             var csv = Path.Combine(folder, "questions.csv");
-            File.WriteAllText(csv, "Questions for Ann\r\n" + QuestionsHeader + "\r\n1,7+5=,12,11,13,10\r\n2,7+6=,13,12,14,11");
+            File.WriteAllText(csv, "Questions for Ann\r\n" + QuestionsHeader + "\r\n1,7+5=,12,11,13,10\r\n2,7+6=,13,12,14,11\r\n");
             scene.Type("import-questions " + csv);
             var questions = File.ReadAllText(Path.Combine(folder, "questions"));
 
             File.WriteAllText(csv, QuestionsHeader + "\n3,1+1=,2,1,3,4\n4,1+1=,2");
             scene.Type("import-questions " + csv);
             Assert.Equal(questions, File.ReadAllText(Path.Combine(folder, "questions")));
+            Assert.Equal(2, scene.Questions.LoadedQuestions.Count);
             Assert.Contains("Unable to open file", TestScene.Output(() => scene.Type("import-questions"), error: true));
 
             scene.Play("original");
@@ -58,7 +59,7 @@ namespace MathMVP.Tests
             var folder = TestScene.Folder();
             var scene = TestScene.Start(folder);
             var csv = Path.Combine(folder, "settings.csv");
-            File.WriteAllText(csv, "Starting Dificulty,OST Margin,1,2,3,4,5,6,7,8\n5,0.25,90,-30,10,-40,-2,-60,-20,-60");
+            File.WriteAllText(csv, "Starting Dificulty,OST Margin,1,2,3,4,5,6,7,8\n5,0.25,90,-30,10,-40,-2,-60,-20,-60\n");
             scene.Type("import-settings " + csv);
 
             var settings = scene.Settings;

@@ -54,9 +54,9 @@ namespace MathMVP.Utils
             string[] lines = reader.text.Split('\n');
 			bool beggin_parse = false;
 
-			// The old list is replaced before parsing, so a failed import leaves only the rows
-			// read so far and skips SaveValues.
-			database.LoadedQuestions = new List<Question>();
+			// The rows are read into a new list that replaces the old one only once all are read,
+			// so a failed import keeps the old questions and skips SaveValues.
+			List<Question> questions = new List<Question>();
 
 			foreach (var line in lines)
 			{
@@ -72,9 +72,9 @@ namespace MathMVP.Utils
 
 					beggin_parse = true;
 				}
-				else
+				else if (line.Trim() != String.Empty)
 				{
-					// Only a row with fewer than six fields throws, an empty line included, and
+					// Empty lines are skipped. Only a row with fewer than six fields throws, and
 					// that aborts the whole import.
 					try
 					{
@@ -93,7 +93,7 @@ namespace MathMVP.Utils
 						float.TryParse(dataLine[id_answer], out question.CorrectAnswer);
 
 						//Add the question to the list
-						database.LoadedQuestions.Add(question);
+						questions.Add(question);
 					}
 					catch (Exception)
 					{
@@ -104,6 +104,7 @@ namespace MathMVP.Utils
 				}
 			}//EOF foreach
 
+			database.LoadedQuestions = questions;
 			database.SaveValues();
 
 			return true;
@@ -126,7 +127,7 @@ namespace MathMVP.Utils
 					
 					beggin_parse = true;
 				}
-				else
+				else if (line.Trim() != String.Empty)
 				{
 					try
 					{
