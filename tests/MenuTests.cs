@@ -72,19 +72,23 @@ namespace MathMVP.Tests
         }
 
         [Fact]
-        public void ExportedQuestionsImportBackTheSame()
+        public void ExportedQuestionsImportBackTheSameInALocaleWithADecimalComma()
         {
             var folder = TestScene.Folder();
             var scene = TestScene.Start(folder);
             var exported = Path.Combine(folder, "exported.csv");
-            scene.Type("export-questions " + exported);
+            scene.Questions.LoadedQuestions[0].WrongAnswer[0] = 1.5f;
+            TestScene.DecimalComma(() => scene.Type("export-questions " + exported));
             var lines = File.ReadAllLines(exported);
             Assert.Equal(151, lines.Length);
-            Assert.Equal(new[] { QuestionsHeader, "1,1+1=,2,1,3,0" }, lines.Take(2));
+            Assert.Equal(new[] { QuestionsHeader, "1,1+1=,2,1.5,3,0" }, lines.Take(2));
 
-            scene.Type("import-questions " + exported);
             var again = Path.Combine(folder, "again.csv");
-            scene.Type("export-questions " + again);
+            TestScene.DecimalComma(() =>
+            {
+                scene.Type("import-questions " + exported);
+                scene.Type("export-questions " + again);
+            });
             Assert.Equal(File.ReadAllText(exported), File.ReadAllText(again));
         }
 
@@ -95,7 +99,7 @@ namespace MathMVP.Tests
             var scene = TestScene.Start(folder);
             scene.Type("name Ann");
             scene.Play("original");
-            TestScene.Run(60);
+            TestScene.DecimalComma(() => TestScene.Run(60));
             scene.Play("3up");
             TestScene.Run(60);
             var csv = Path.Combine(folder, "scores.csv");

@@ -19,7 +19,8 @@ namespace MathMVP.Tests
         [Fact]
         public void StartShowsTheBestPlayerAndScoreTheSettingsAndTheLastName()
         {
-            var scene = TestScene.Start();
+            GameScene scene = null;
+            TestScene.DecimalComma(() => scene = TestScene.Start());
 
             Assert.Equal("Best player Noname", scene.Row(3));
             Assert.Equal("Best score 0", scene.Row(5));

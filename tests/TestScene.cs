@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using MathMVP.Host;
@@ -109,6 +110,26 @@ namespace MathMVP.Tests
         {
             return Enumerable.Range(2, GameScene.Height - 2).SelectMany(r => scene.Row(r).Split(' '))
                 .Where(word => float.TryParse(word, out _)).OrderBy(word => word).ToArray();
+        }
+
+        /// <summary>
+        /// Runs the action in a locale that writes decimals with a comma.
+        /// </summary>
+        public static void DecimalComma(Action action)
+        {
+            var saved = CultureInfo.CurrentCulture;
+            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.NumberFormat.NumberDecimalSeparator = ",";
+            culture.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = culture;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using MathMVP.Auxiliary;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 namespace MathMVP.Data
@@ -51,7 +52,7 @@ namespace MathMVP.Data
             entry.HighScore = score.ToString();
             entry.GameType = gameType;
             entry.Timestamp = GetTimestamp(System.DateTime.Now);
-            entry.OptimumSolveTime = settings.OptimumSolveTime.ToString();
+            entry.OptimumSolveTime = settings.OptimumSolveTime.ToString(CultureInfo.InvariantCulture);
             entry.QuestionsRight = questionsRight.ToString();
             entry.QuestionsWrong = questionsWrong.ToString();
             entry.GameLenght = settings.GameLenght.ToString();

@@ -2,6 +2,7 @@ using MathMVP.Data;
 using MathMVP.Utils;
 using SFB;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -58,7 +59,7 @@ namespace MathMVP.Managers
             // and must match a dropdown label exactly. FindIndex gives -1 when no label matches.
             LenghtDropdown.value = LenghtDropdown.options.FindIndex(o => o.text == val);
             //Set OstValue
-            val = Settings.OptimumSolveTime.ToString()+" s";
+            val = Settings.OptimumSolveTime.ToString(CultureInfo.InvariantCulture)+" s";
             // The option text must match a label exactly, for example 2.25 becomes "2.25 s".
             OstDropdown.value = OstDropdown.options.FindIndex(o => o.text == val);
             //Set Player Name if exists

@@ -1,6 +1,7 @@
 using MathMVP.Data;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -86,11 +87,11 @@ namespace MathMVP.Utils
 						question.QuestionText = dataLine[id_questionText];
 
 						question.WrongAnswer = new float[3];
-						float.TryParse(dataLine[id_wrongAnswer1], out question.WrongAnswer[0]);
-						float.TryParse(dataLine[id_wrongAnswer2], out question.WrongAnswer[1]);
-						float.TryParse(dataLine[id_wrongAnswer3], out question.WrongAnswer[2]);
+						float.TryParse(dataLine[id_wrongAnswer1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out question.WrongAnswer[0]);
+						float.TryParse(dataLine[id_wrongAnswer2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out question.WrongAnswer[1]);
+						float.TryParse(dataLine[id_wrongAnswer3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out question.WrongAnswer[2]);
 
-						float.TryParse(dataLine[id_answer], out question.CorrectAnswer);
+						float.TryParse(dataLine[id_answer], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out question.CorrectAnswer);
 
 						//Add the question to the list
 						questions.Add(question);
@@ -134,7 +135,7 @@ namespace MathMVP.Utils
 						// Every row after the header overwrites the same settings, so the last row
 						// wins.
 						int.TryParse(dataLine[id_StartingDificulty], out settings.StartingDificultyLevel);
-						float.TryParse(dataLine[id_OstInitial], out settings.OSTMargin);
+						float.TryParse(dataLine[id_OstInitial], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out settings.OSTMargin);
 						int.TryParse(dataLine[id_DifficulLvl1], out settings.DificultyLevel1);
 						int.TryParse(dataLine[id_DifficulLvl2], out settings.DificultyLevel2);
 						int.TryParse(dataLine[id_DifficulLvl3], out settings.DificultyLevel3);
@@ -182,13 +183,15 @@ namespace MathMVP.Utils
                 csv += ',';
                 csv += question.QuestionText;
                 csv += ',';
-                csv += question.CorrectAnswer.ToString();
+                // Decimals are written, and read back, with a point in every locale, since a comma
+                // separates the fields.
+                csv += question.CorrectAnswer.ToString(CultureInfo.InvariantCulture);
                 csv += ',';
-                csv += question.WrongAnswer[0].ToString();
+                csv += question.WrongAnswer[0].ToString(CultureInfo.InvariantCulture);
                 csv += ',';
-                csv += question.WrongAnswer[1].ToString();
+                csv += question.WrongAnswer[1].ToString(CultureInfo.InvariantCulture);
                 csv += ',';
-                csv += question.WrongAnswer[2].ToString();
+                csv += question.WrongAnswer[2].ToString(CultureInfo.InvariantCulture);
 
 				// No newline after the last row, so reading the file back never meets an empty
 				// trailing line.
