@@ -46,8 +46,10 @@ namespace MathMVP.Tests
 
             Assert.Equal("♪ positive", TestScene.Output(() => scene.Type(scene.RightKey())).Trim());
             Assert.Contains("\x1b[32m", scene.Picture(true));
+            // A pick while the right answer's animation plays changes nothing.
+            scene.Type(wrong);
             TestScene.Run(.5f);
-            // The clock stopped at the first pick, super quick; the last pick was right.
+            // The clock stopped at the first pick, super quick; the last pick that counted was right.
             Assert.Equal("Current Difficulty: 98", scene.Row(1));
             Assert.Contains("49+50=", scene.Row(10));
             Assert.Equal("♪ positive-fast", TestScene.Output(() => scene.Type(scene.RightKey())).Trim());

@@ -50,10 +50,12 @@ namespace MathMVP.GameModes
 
         /// <summary>
         /// Answers are not gated by lockTime here, so each press while the question is open counts
-        /// and raises another answer.
+        /// and raises another answer. Once the right one is picked, presses wait for the next
+        /// question.
         /// </summary>
         public void UpSelected()
         {
+            if (wasLastQuestionRight) { return; }
             if (QuestionDatabase.GetQuestion().Scheme.Up)
             {
                 questionsGotRight++;
@@ -69,6 +71,7 @@ namespace MathMVP.GameModes
 
         public void DownSelected()
         {
+            if (wasLastQuestionRight) { return; }
             if (QuestionDatabase.GetQuestion().Scheme.Down)
             {
                 questionsGotRight++;
@@ -85,6 +88,7 @@ namespace MathMVP.GameModes
 
         public void RightSelected()
         {
+            if (wasLastQuestionRight) { return; }
             if (QuestionDatabase.GetQuestion().Scheme.Right)
             {
                 questionsGotRight++;
@@ -100,6 +104,7 @@ namespace MathMVP.GameModes
         }
         public void LeftSelected()
         {
+            if (wasLastQuestionRight) { return; }
             if (QuestionDatabase.GetQuestion().Scheme.Left)
             {
                 questionsGotRight++;
@@ -124,6 +129,7 @@ namespace MathMVP.GameModes
             Debug.Log("Question Changed!");
             timeToAnswer = 0;
             lockTime = false;
+            wasLastQuestionRight = false;
             QuestionDatabase.SetQuestion(nextQuestion, SetAnswerSchemeForNewQuestion(4));
 
             Debug.Log("Raised");
