@@ -359,13 +359,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Holds what the host says the player did for the coming frame: keys released, buttons held
+    /// Holds what the host says the player did for the coming frame: keys and buttons released
     /// and the axes' values. The frame clears it all.
     /// </summary>
     public static class Input
     {
         private static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
-        private static readonly HashSet<string> held = new HashSet<string>();
+        private static readonly HashSet<string> releasedButtons = new HashSet<string>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static bool GetKeyUp(KeyCode key)
@@ -373,9 +373,9 @@ namespace UnityEngine
             return released.Contains(key);
         }
 
-        public static bool GetButton(string buttonName)
+        public static bool GetButtonUp(string buttonName)
         {
-            return held.Contains(buttonName);
+            return releasedButtons.Contains(buttonName);
         }
 
         public static float GetAxis(string axisName)
@@ -388,9 +388,9 @@ namespace UnityEngine
             released.Add(key);
         }
 
-        public static void HoldButton(string buttonName)
+        public static void ReleaseButton(string buttonName)
         {
-            held.Add(buttonName);
+            releasedButtons.Add(buttonName);
         }
 
         public static void SetAxis(string axisName, float value)
@@ -401,7 +401,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             released.Clear();
-            held.Clear();
+            releasedButtons.Clear();
             axes.Clear();
         }
     }

@@ -207,7 +207,7 @@ namespace MathMVP.Tests
 
             foreach (var (direction, _, keys, button, axis, sign) in directions)
             {
-                var inputs = new List<Action> { () => Input.HoldButton(button) };
+                var inputs = new List<Action> { () => Input.ReleaseButton(button) };
                 inputs.AddRange(keys.Select(key => (Action)(() => scene.Apply(key))));
                 inputs.AddRange(new[] { "", "LS ", "RS " }.Select(stick => (Action)(() => Input.SetAxis(stick + axis, .8f * sign))));
                 foreach (var input in inputs)
@@ -218,6 +218,15 @@ namespace MathMVP.Tests
                     Assert.Equal(new[] { direction }, raised);
                 }
             }
+
+            // A stick held past the threshold raises its direction once.
+            raised.Clear();
+            for (int frame = 0; frame < 3; frame++)
+            {
+                Input.SetAxis("LS Horizontal", -.8f);
+                EngineLoop.Frame(TestScene.Frame);
+            }
+            Assert.Equal(new[] { "left" }, raised);
 
             raised.Clear();
             Input.SetAxis("Vertical", .7f);

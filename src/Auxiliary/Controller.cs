@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace MathMVP.Auxiliary
@@ -9,6 +11,10 @@ public class Controller : MonoBehaviour
     public GameEvent OnRightSelected;
     public GameEvent OnLeftSelected;
     public bool isStarted;
+    /// <summary>
+    /// The sticks' axes that were past the threshold last frame.
+    /// </summary>
+    HashSet<string> pushedAxes = new HashSet<string>();
     // Update is called once per frame
     void Update()
     {
@@ -19,41 +25,51 @@ public class Controller : MonoBehaviour
     }
     void DetectButtonPress()
     {
+        // A stick's push raises its direction once, as a key's release does: an axis that was
+        // already past the threshold last frame reads as centred.
+        var wasPushed = pushedAxes;
+        pushedAxes = new HashSet<string>(new[] { "Vertical", "LS Vertical", "RS Vertical", "Horizontal", "LS Horizontal", "RS Horizontal" }
+            .Where(axis => Input.GetAxis(axis) > .7f || Input.GetAxis(axis) < -.7f));
+        float GetAxis(string axis)
+        {
+            return wasPushed.Contains(axis) ? 0 : Input.GetAxis(axis);
+        }
+
         // The branches are exclusive, so at most one direction is raised per frame, checked in the
         // order up, down, right, left.
         if (Input.GetKeyUp(KeyCode.UpArrow) ||
             Input.GetKeyUp(KeyCode.W) ||
-            Input.GetButton("Y") ||
-            (Input.GetAxis("Vertical") > .7f) ||
-            (Input.GetAxis("LS Vertical") > .7f) ||
-            (Input.GetAxis("RS Vertical") > .7f))
+            Input.GetButtonUp("Y") ||
+            (GetAxis("Vertical") > .7f) ||
+            (GetAxis("LS Vertical") > .7f) ||
+            (GetAxis("RS Vertical") > .7f))
         {
             OnUpSelected.Raise();
         }
         else if (Input.GetKeyUp(KeyCode.DownArrow) ||
             Input.GetKeyUp(KeyCode.S) ||
-            Input.GetButton("A") ||
-            (Input.GetAxis("Vertical") < -.7f) ||
-            (Input.GetAxis("LS Vertical") < -.7f) ||
-            (Input.GetAxis("RS Vertical") < -.7f))
+            Input.GetButtonUp("A") ||
+            (GetAxis("Vertical") < -.7f) ||
+            (GetAxis("LS Vertical") < -.7f) ||
+            (GetAxis("RS Vertical") < -.7f))
         {
             OnDownSelected.Raise();
         }
         else if (Input.GetKeyUp(KeyCode.RightArrow) ||
             Input.GetKeyUp(KeyCode.D) ||
-            Input.GetButton("B") ||
-            (Input.GetAxis("Horizontal") > .7f) ||
-            (Input.GetAxis("LS Horizontal") > .7f) ||
-            (Input.GetAxis("RS Horizontal") > .7f))
+            Input.GetButtonUp("B") ||
+            (GetAxis("Horizontal") > .7f) ||
+            (GetAxis("LS Horizontal") > .7f) ||
+            (GetAxis("RS Horizontal") > .7f))
         {
             OnRightSelected.Raise();
         }
         else if (Input.GetKeyUp(KeyCode.LeftArrow) ||
             Input.GetKeyUp(KeyCode.A) ||
-            Input.GetButton("X") ||
-            (Input.GetAxis("Horizontal") < -.7f) ||
-            (Input.GetAxis("LS Horizontal") < -.7f) ||
-            (Input.GetAxis("RS Horizontal") < -.7f))
+            Input.GetButtonUp("X") ||
+            (GetAxis("Horizontal") < -.7f) ||
+            (GetAxis("LS Horizontal") < -.7f) ||
+            (GetAxis("RS Horizontal") < -.7f))
         {
             OnLeftSelected.Raise();
         }
