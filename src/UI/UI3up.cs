@@ -181,7 +181,7 @@ namespace MathMVP.UI
             for (int i = 0; i < question.WrongAnswer.Length - 1; i++)
             {
                 float temp = question.WrongAnswer[i];
-                int randomIndex = UnityEngine.Random.Range(i, question.WrongAnswer.Length - 1);
+                int randomIndex = UnityEngine.Random.Range(i, question.WrongAnswer.Length);
                 question.WrongAnswer[i] = question.WrongAnswer[randomIndex];
                 question.WrongAnswer[randomIndex] = temp;
             }
@@ -191,9 +191,9 @@ namespace MathMVP.UI
             AnswerWrong2.text = question.WrongAnswer[2].ToString();
 
             //Clear the color changes
-            AnswerBackground1.color = new Color(133f, 133f, 133f);
-            AnswerBackground2.color = new Color(133f, 133f, 133f);
-            AnswerBackground3.color = new Color(133f, 133f, 133f);
+            AnswerBackground1.color = new Color(133f / 255f, 133f / 255f, 133f / 255f);
+            AnswerBackground2.color = new Color(133f / 255f, 133f / 255f, 133f / 255f);
+            AnswerBackground3.color = new Color(133f / 255f, 133f / 255f, 133f / 255f);
 
             // The instant hide and then instant show restart the three answer elements from a
             // known visible state before they are moved.

@@ -203,12 +203,11 @@ namespace MathMVP.UI
             //Randomize wrong answers
             for (int i = 0; i < question.WrongAnswer.Length - 1; i++)
             {
-                // A Fisher-Yates style swap over every index except the last. Random.Range with
-                // int arguments excludes the max, so the last element never moves, and the array
-                // needs at least 3 entries for the reads below. The shuffle changes the question's
-                // own array.
+                // A Fisher-Yates swap. Random.Range with int arguments excludes the max, so the max
+                // is the length, and the array needs at least 3 entries for the reads below.
+                // The shuffle changes the question's own array.
                 float temp = question.WrongAnswer[i];
-                int random = Random.Range(i, question.WrongAnswer.Length - 1);
+                int random = Random.Range(i, question.WrongAnswer.Length);
                 question.WrongAnswer[i] = question.WrongAnswer[random];
                 question.WrongAnswer[random] = temp;
             }
@@ -216,17 +215,16 @@ namespace MathMVP.UI
             //Update UI Elements
             AnswerCorrect.text = question.CorrectAnswer.ToString();
             AnswerWrong1.text = question.WrongAnswer[0].ToString();
-            // Index 2 goes to Wrong2 and index 1 to Wrong3. This is the element that never moves
-            // in the shuffle.
+            // Index 2 goes to Wrong2 and index 1 to Wrong3.
             AnswerWrong2.text = question.WrongAnswer[2].ToString();
             AnswerWrong3.text = question.WrongAnswer[1].ToString();
 
             //Change Colors back
-            AnswerBackground1.color = new Color(133, 133, 133);
-            // The Color constructor takes values from 0 to 1, so 133 is above range.
-            AnswerBackground2.color = new Color(133, 133, 133);
-            AnswerBackground3.color = new Color(133, 133, 133);
-            AnswerBackground4.color = new Color(133, 133, 133);
+            AnswerBackground1.color = new Color(133 / 255f, 133 / 255f, 133 / 255f);
+            // The Color constructor takes values from 0 to 1, so the grey's 133 is scaled.
+            AnswerBackground2.color = new Color(133 / 255f, 133 / 255f, 133 / 255f);
+            AnswerBackground3.color = new Color(133 / 255f, 133 / 255f, 133 / 255f);
+            AnswerBackground4.color = new Color(133 / 255f, 133 / 255f, 133 / 255f);
 
             //From Animating
             AnswerCorrect.transform.parent.GetComponent<UIElement>().Hide(true);

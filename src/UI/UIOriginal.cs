@@ -148,11 +148,10 @@ namespace MathMVP.UI
             //Randomize wrong answers
             for (int i = 0; i < question.WrongAnswer.Length - 1; i++)
             {
-                // The last index is never swapped because Random.Range with int arguments excludes
-                // the max. The array needs at least 3 entries, and the shuffle changes the
-                // question's own array.
+                // Random.Range with int arguments excludes the max, so the max is the length. The
+                // array needs at least 3 entries, and the shuffle changes the question's own array.
                 float temp = question.WrongAnswer[i];
-                int random = Random.Range(i, question.WrongAnswer.Length - 1);
+                int random = Random.Range(i, question.WrongAnswer.Length);
                 question.WrongAnswer[i] = question.WrongAnswer[random];
                 question.WrongAnswer[random] = temp;
             }
@@ -165,11 +164,11 @@ namespace MathMVP.UI
             AnswerWrong2.text = question.WrongAnswer[2].ToString();
 
             //Change Colors back
-            AnswerCorrect.color = new Color(238, 212, 0);
-            // The Color constructor takes values from 0 to 1, so these values are above range.
-            AnswerWrong1.color = new Color(238, 212, 0);
-            AnswerWrong2.color = new Color(238, 212, 0);
-            AnswerWrong3.color = new Color(238, 212, 0);
+            AnswerCorrect.color = new Color(238 / 255f, 212 / 255f, 0);
+            // The Color constructor takes values from 0 to 1, so the 0 to 255 values are scaled.
+            AnswerWrong1.color = new Color(238 / 255f, 212 / 255f, 0);
+            AnswerWrong2.color = new Color(238 / 255f, 212 / 255f, 0);
+            AnswerWrong3.color = new Color(238 / 255f, 212 / 255f, 0);
 
             //From Animating
             AnswerCorrect.transform.parent.GetComponent<RectTransform>()
