@@ -32,7 +32,7 @@ namespace MathMVP.Tests
         }
 
         [Fact]
-        public void ImportedQuestionsArePlayedWhileAShortRowOrNoFileChangesNothing()
+        public void ImportedQuestionsArePlayedWhileAShortRowAMissingFileOrACancelledDialogChangesNothing()
         {
             var folder = TestScene.Folder();
             var scene = TestScene.Start(folder);
@@ -45,6 +45,8 @@ namespace MathMVP.Tests
             scene.Type("import-questions " + csv);
             Assert.Equal(questions, File.ReadAllText(Path.Combine(folder, "questions")));
             Assert.Equal(2, scene.Questions.LoadedQuestions.Count);
+            scene.Type("import-questions " + Path.Combine(folder, "missing.csv"));
+            Assert.Equal(questions, File.ReadAllText(Path.Combine(folder, "questions")));
             Assert.Contains("Unable to open file", TestScene.Output(() => scene.Type("import-questions"), error: true));
 
             scene.Play("original");

@@ -66,8 +66,8 @@ namespace MathMVP.Utils
 
 				if (!beggin_parse)
 				{
-					// Lines before the header are ignored; without a header the list stays empty
-					// and the import still succeeds.
+					// Lines before the header are ignored; without a header, as in a file that
+					// can't be read, the import fails and the old questions stay.
 					if (!dataLine[0].Equals(parse_start_Settings))
 						continue;
 
@@ -105,6 +105,10 @@ namespace MathMVP.Utils
 				}
 			}//EOF foreach
 
+			if (!beggin_parse)
+			{
+				return false;
+			}
 			database.LoadedQuestions = questions;
 			database.SaveValues();
 
