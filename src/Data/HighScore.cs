@@ -94,8 +94,9 @@ namespace MathMVP.Data
         
         private void Save()
         {
-            // A file that is there but could not be loaded is kept rather than written over.
-            if (!Loaded && File.Exists(Application.streamingAssetsPath + "/highscore"))
+            // Load leaves Loaded false only for a file that is there but could not be loaded, which
+            // is kept rather than written over.
+            if (!Loaded)
             {
                 return;
             }
