@@ -14,11 +14,11 @@ namespace MathMVP.Utils
 	public static class CSVImporter
 	{
 		//CSV File for game data
-		private const String parse_start_Settings = "Dificulty";
 		/// <summary>
 		/// First field of the question header row; data is read only from the lines after it.
 		/// </summary>
-		private const String parse_start_Settings2 = "Starting Dificulty";
+		private const String parse_start_Questions = "Dificulty";
+		private const String parse_start_Settings = "Starting Dificulty";
 
 		/// <summary>
 		/// Column positions in each question row; the correct answer sits before the three wrong
@@ -68,7 +68,7 @@ namespace MathMVP.Utils
 				{
 					// Lines before the header are ignored; without a header, as in a file that
 					// can't be read, the import fails and the old questions stay.
-					if (!dataLine[0].Equals(parse_start_Settings))
+					if (!dataLine[0].Equals(parse_start_Questions))
 						continue;
 
 					beggin_parse = true;
@@ -127,7 +127,7 @@ namespace MathMVP.Utils
 				
 				if (!beggin_parse)
 				{
-					if (!dataLine[0].Equals(parse_start_Settings2))
+					if (!dataLine[0].Equals(parse_start_Settings))
 						continue;
 					
 					beggin_parse = true;
@@ -165,7 +165,7 @@ namespace MathMVP.Utils
 			//Header of the csv
 			var headers = new []
 							{
-				parse_start_Settings,
+				parse_start_Questions,
                 "Sum",
                 "Answer",
                 "Wrong Answer 1",
@@ -173,7 +173,7 @@ namespace MathMVP.Utils
                 "Wrong Answer 3"
             };
 
-            // The first header field must stay parse_start_Settings so ImportQuestions can find
+            // The first header field must stay parse_start_Questions so ImportQuestions can find
             // where the data starts.
             var csv = string.Join(",", headers);
 
