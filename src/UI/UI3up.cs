@@ -102,18 +102,18 @@ namespace MathMVP.UI
                 answerPart = leftElement.text;
             }
             //Animate
-            var num1 = 0f;//number 1 - answer_part
-            var num2 = 0f;//number 2 - correct answer.
+            var playerValue = 0f;
+            var correctValue = 0f;
             var bang = "Error";
             if (answerPart == AnswerWrong1.text)
             {
                 AnswerWrong1.transform.parent.GetComponent<UIElement>().Hide();
                 //Get the numbers of the output
-                float.TryParse(answerPart, out num1);
+                float.TryParse(answerPart, out playerValue);
                 // TryParse leaves 0 when a text does not parse, so such a value is compared as 0.
-                float.TryParse(AnswerCorrect.text, out num2);
+                float.TryParse(AnswerCorrect.text, out correctValue);
                 //Get the right message.
-                if (num1 > num2)
+                if (playerValue > correctValue)
                 {
                     bang = "Too High";
                 }
@@ -130,9 +130,9 @@ namespace MathMVP.UI
             {
                 AnswerWrong2.transform.parent.GetComponent<UIElement>().Hide();
                 //Get the numbers of the output
-                float.TryParse(answerPart, out num1);
-                float.TryParse(AnswerCorrect.text, out num2);
-                if (num1 > num2)
+                float.TryParse(answerPart, out playerValue);
+                float.TryParse(AnswerCorrect.text, out correctValue);
+                if (playerValue > correctValue)
                     bang = "Too High";
                 else
                     bang = "Too Low";
